@@ -24,3 +24,23 @@ public class WeaponConfig : ScriptableObject
    public List<ComboConfig> m_heavyComboConfigs = new List<ComboConfig>();
    public List<ComboConfig> m_shiPoConfigs = new List<ComboConfig>();
 }
+/// <summary>
+/// Holds the player's weapon configs; ChangeConfig(n) makes the n-th the current one.
+/// </summary>
+public class ComboManger : MonoBehaviour
+{
+    //每种武器的连击配置
+    public List<WeaponConfig> weaponConfigs = new List<WeaponConfig>();
+    //当前武器配置
+    public WeaponConfig currentConfig;
+
+    void Awake()
+    {
+        ChangeConfig(0);
+    }
+
+    public void ChangeConfig(int n)
+    {
+        currentConfig = weaponConfigs[n];
+    }
+}

@@ -74,6 +74,7 @@ public class GrassSpawener : MonoBehaviour
             else
             {
                 grassData.Clear();
+                grassCompute.SetGrassPaintedDataList = grassData;
             }
         }
 

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Walks toward the Player-tagged object at speed, facing it. Health disables this on death.
+/// </summary>
+public class Zombie : MonoBehaviour
+{
+    public float speed;
+    private Transform player;
+
+    void Start()
+    {
+        player = GameObject.FindGameObjectWithTag("Player").transform;
+    }
+
+    void Update()
+    {
+        Vector3 target = player.position;
+        target.y = transform.position.y;
+        transform.forward = target - transform.position;
+        transform.position = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
+    }
+}
