@@ -30,4 +30,18 @@ public abstract class Scene
     }
 
     protected static UnityEngine.UI.Image Image() => Add<UnityEngine.UI.Image>("image");
+
+    /// <summary>A weapon config with two light steps, one heavy and one shiPo step.</summary>
+    protected static WeaponConfig Config(string name)
+    {
+        var config = ScriptableObject.CreateInstance<WeaponConfig>();
+        foreach (var list in new[] { config.m_lightComboConfigs, config.m_lightComboConfigs, config.m_heavyComboConfigs, config.m_shiPoConfigs })
+        {
+            var step = ScriptableObject.CreateInstance<ComboConfig>();
+            step.m_animatorStateName = name + list.Count;
+            step.m_animatorTime = 0.5f;
+            list.Add(step);
+        }
+        return config;
+    }
 }
