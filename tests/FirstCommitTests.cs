@@ -5,20 +5,19 @@ using Xunit;
 /// <summary>J1 to J14: jobs whose code is all in the first commit.</summary>
 public class FirstCommitTests : Scene
 {
-    static List<GameObject> Objects(int n)
+    static GunShi Gauge(float max)
     {
-        var list = new List<GameObject>();
-        for (int i = 0; i < n; i++) list.Add(new GameObject("o" + i));
-        return list;
+        var gunShi = Add<GunShi>();
+        gunShi.GunShiBar = Image();
+        gunShi.GunShiDou = Objects(3);
+        gunShi.maxGunshi = max;
+        return gunShi;
     }
 
     [Fact]
     public void GunShi_OverflowTurnsIntoChargeAndGaugeDrains()
     {
-        var gunShi = Add<GunShi>();
-        gunShi.GunShiBar = Image();
-        gunShi.GunShiDou = Objects(3);
-        gunShi.maxGunshi = 100;
+        var gunShi = Gauge(100);
         gunShi.AddGunShi(150);
         gunShi.AddGunShi(50);
         Run(1);
@@ -33,10 +32,7 @@ public class FirstCommitTests : Scene
     [Fact]
     public void GunShi_StopsAtThreeCharges()
     {
-        var gunShi = Add<GunShi>();
-        gunShi.GunShiBar = Image();
-        gunShi.GunShiDou = Objects(3);
-        gunShi.maxGunshi = 10;
+        var gunShi = Gauge(10);
         for (int i = 0; i < 5; i++) gunShi.AddGunShi(11);
         Run(1);
         Assert.Equal(3, gunShi.GunShiCount);
@@ -232,6 +228,17 @@ public class FirstCommitTests : Scene
         car.GetComponent<Car>().DesCar();
         Run(1);
         Assert.True(car == null);
+    }
+
+    [Fact]
+    public void Car_WaitsForNineSpots()
+    {
+        for (int i = 0; i < 8; i++) new GameObject("pos") { tag = "CarPos" }.transform.position = new Vector3(10, 0, 0);
+        var car = Make("car", typeof(Rigidbody), typeof(Car));
+        car.GetComponent<Car>().IsCar = true;
+        car.GetComponent<Rigidbody>().useGravity = false;
+        Run(5);
+        Assert.True(car.transform.position == Vector3.zero);
     }
 
     [Fact]

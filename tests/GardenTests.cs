@@ -90,9 +90,16 @@ public class GardenTests : Scene
         Run(1);
         Assert.Equal(Color.white, ground.GetComponent<MeshRenderer>().material.color);
         Object.Destroy(plot.currentPlant);
-        Run(11);
+        Run(2);
         Assert.False(plot.hasPlant);
+        void Shoot() { input.shoot = true; Run(1); input.shoot = false; }
+        Shoot();
+        Assert.False(plot.hasPlant);
+        Run(9);
         Assert.True(slots[0].canPlant);
+        slots[0].price = 60;
+        Shoot();
+        Assert.False(plot.hasPlant);
 
         input.Rc = true;
         Run(1);

@@ -196,4 +196,14 @@ public class InventoryTests : Scene
         craft.CraftRecipe();
         Assert.Equal(new[] { "可以合成axe" }, said);
     }
+
+    [Fact]
+    public void InventoryManger_StacksOnlyStackableItemsAndRefusesWhenFull()
+    {
+        var hat = NewItem("hat", 4);
+        hat.stackable = false;
+        for (int i = 0; i < 6; i++) Assert.True(manager.AddItem(hat, 1));
+        Assert.All(manager.inventorySlots, slot => Assert.Equal(1, In(slot).count));
+        Assert.False(manager.AddItem(wood, 1));
+    }
 }

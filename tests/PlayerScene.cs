@@ -26,12 +26,6 @@ public abstract class PlayerScene : Scene
         go.tag = tag;
         return Host.Prefab(go);
     }
-    protected static List<GameObject> Objects(int n, string tag = "Untagged")
-    {
-        var list = new List<GameObject>();
-        for (int i = 0; i < n; i++) list.Add(new GameObject("o" + i) { tag = tag });
-        return list;
-    }
     protected static HealthBat Bar()
     {
         var bar = Add<HealthBat>("bar");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,13 @@ public abstract class Scene
     protected static void Run(int frames, float dt = 0.1f)
     {
         for (int i = 0; i < frames; i++) Host.Tick(dt);
+    }
+
+    protected static List<GameObject> Objects(int n)
+    {
+        var list = new List<GameObject>();
+        for (int i = 0; i < n; i++) list.Add(new GameObject("o" + i));
+        return list;
     }
 
     protected static UnityEngine.UI.Image Image() => Add<UnityEngine.UI.Image>("image");

@@ -135,4 +135,29 @@ public class TerrainTests : Scene
         Assert.Equal(121, compute.SetGrassPaintedDataList.Count);
         Assert.All(compute.SetGrassPaintedDataList, g => Assert.InRange(g.position.x, 295, 305));
     }
+
+    [Fact]
+    public void NoiseAndMesh_ChunksMeetAndLodsThinTheVertices()
+    {
+        var data = ScriptableObject.CreateInstance<NoiseData>();
+        (data.noiseScale, data.octaves, data.persistanse, data.lacunarity, data.normallizeMode) = (20, 3, 0.5f, 2, Noise.NormallizeMode.Global);
+        float[,] a = Noise.GenerateNoiseMap(49, data, Vector2.zero), east = Noise.GenerateNoiseMap(49, data, new Vector2(48, 0)), north = Noise.GenerateNoiseMap(49, data, new Vector2(0, 48));
+        for (int i = 0; i < 49; i++)
+        {
+            Assert.Equal(a[48, i], east[0, i], 5);
+            Assert.Equal(a[i, 0], north[i, 48], 5);
+        }
+        data.normallizeMode = Noise.NormallizeMode.Local;
+        var local = Noise.GenerateNoiseMap(49, data, Vector2.zero).Cast<float>().ToList();
+        Assert.Equal(0, local.Min());
+        Assert.Equal(1, local.Max());
+        int[] perSide = { 49, 25, 13 };
+        for (int lod = 0; lod < 3; lod++)
+        {
+            Mesh mesh = new MeshDate(new float[49, 49], 10, lod).CreateMesh();
+            Assert.Equal(perSide[lod] * perSide[lod], mesh.vertices.Length);
+            Assert.Equal((perSide[lod] - 1) * (perSide[lod] - 1) * 6, mesh.triangles.Length);
+            Assert.All(mesh.normals, n => Assert.True(n == Vector3.up));
+        }
+    }
 }
