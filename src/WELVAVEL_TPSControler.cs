@@ -163,7 +163,7 @@ public class WELVAVEL_TPSControler : MonoBehaviour
                 }
                 
                 FishEyeScale = Mathf.Clamp(FishEyeScale, -5, 0);
-                SplitScale = Mathf.Clamp(FishEyeScale, -0.04f, 0.004f);
+                SplitScale = Mathf.Clamp(SplitScale, -0.04f, 0.004f);
             }
             else
             {

@@ -145,9 +145,13 @@ public class PlayerTests : PlayerScene
         Run(3);
         Assert.Equal(1, Time.timeScale);
         var fishEye = (Material)typeof(WELVAVEL_TPSControler).GetField("fishEye", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(control);
+        Host.Set(control, "fishEyeChangeSpeed", 0.003f);
         control.AddFishEye();
         Run(1);
         Assert.Equal(-5, fishEye.GetFloat("_FishEyeScale"));
+        Assert.Equal(-0.003f, fishEye.GetFloat("_SplitScale"), 5);
+        Run(2);
+        Assert.Equal(0.004f, fishEye.GetFloat("_SplitScale"), 5);
         control.SubFishEye();
         Run(1);
         Assert.Equal(0, fishEye.GetFloat("_FishEyeScale"));
