@@ -213,7 +213,12 @@ public class GardenTests : Scene
         Hit(1, 5);
         Assert.True(s[0] == null && s[1] == null);
         Assert.Equal(91, boss.currentHealth);
-        Assert.True(s[2].GetComponent<wormHead>().enabled);
+        var newHead = s[2].GetComponent<wormHead>();
+        Assert.True(newHead.enabled);
+        newHead.speed = 30;
+        Run(2);
+        Assert.Equal(30, s[2].GetComponent<Rigidbody>().velocity.magnitude, 3);
+        Assert.Contains(newHead.path, p => p == new Vector3(0, 10, 50) || p == new Vector3(0, -20, 50));
         spawner.AddBudy();
         Run(1);
         Assert.Equal(s[3].gameObject, spawner.budys[4].GetComponent<worm>().LastGamobject);
