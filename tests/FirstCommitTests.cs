@@ -49,8 +49,8 @@ public class FirstCommitTests : Scene
         health.maxHealth = 10;
         health.enderUI = new GameObject("ender");
         health.enderUI.SetActive(false);
-        health.hurtPartical = Host.Prefab(new GameObject("hurt") { tag = "hurt" });
-        boss.GetComponent<DropItem>().dropItem = Host.Prefab(new GameObject("drop") { tag = "drop" });
+        health.hurtPartical = Prefab("hurt");
+        boss.GetComponent<DropItem>().dropItem = Prefab("drop");
         bar = Add<HealthBat>("bar");
         bar.health = Image();
         bar.healthEffect = Image();
@@ -189,7 +189,7 @@ public class FirstCommitTests : Scene
         d.skinDisapper = new Material(Shader.Find("sd"));
         d.meshDisapper = new Material(Shader.Find("md"));
         d.boon = new GameObject("boon").transform;
-        d.par = new List<GameObject> { Host.Prefab(new GameObject("par") { tag = "par" }) };
+        d.par = new List<GameObject> { Prefab("par") };
         Run(1);
         d.Dis();
         Run(1);
@@ -394,7 +394,7 @@ public class FirstCommitTests : Scene
         tree.maxHealth = 3;
         tree.damLayer = 1 << 9;
         tree.dropItemCount = 2;
-        tree.dropItem = Host.Prefab(new GameObject("log") { tag = "log" });
+        tree.dropItem = Prefab("log");
         var axe = Make("axe", typeof(BoxCollider), typeof(Rigidbody));
         axe.GetComponent<Rigidbody>().useGravity = false;
         axe.layer = 9;

@@ -54,7 +54,7 @@ public class GardenTests : Scene
         for (int i = 0; i < 2; i++)
         {
             var slot = Add<plantSlot>("slot");
-            slot.currentPlant = Host.Prefab(new GameObject("plant") { tag = "plant" });
+            slot.currentPlant = Prefab("plant");
             slot.price = 50;
             slot.coldTime = 1;
             slot.coldImage = Image();

@@ -20,12 +20,6 @@ public abstract class PlayerScene : Scene
     protected GameObject ciYuanZhan;
     protected UnityEngine.Playables.PlayableDirector director;
 
-    protected static GameObject Prefab(string tag, params System.Type[] components)
-    {
-        var go = Make(tag, components);
-        go.tag = tag;
-        return Host.Prefab(go);
-    }
     protected static HealthBat Bar()
     {
         var bar = Add<HealthBat>("bar");

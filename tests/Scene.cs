@@ -23,6 +23,13 @@ public abstract class Scene
         return go;
     }
 
+    /// <summary>An asset tagged with its name, for Instantiate to copy.</summary>
+    protected static GameObject Prefab(string tag, params System.Type[] components)
+    {
+        var go = Make(tag, components);
+        go.tag = tag;
+        return Host.Prefab(go);
+    }
     protected static T Add<T>(string name = "go") where T : Component => Make(name).AddComponent<T>();
 
     protected static void Run(int frames, float dt = 0.1f)

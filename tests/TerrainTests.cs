@@ -31,8 +31,8 @@ public class TerrainTests : Scene
         var terrain = Add<EndlessTerrain>("terrain");
         terrain.viewer = viewer;
         terrain.lod = new[] { new EndlessTerrain.LODInfo { lod = 0, visibleDesThreshold = 60 }, new EndlessTerrain.LODInfo { lod = 2, visibleDesThreshold = 110 } };
-        terrain.Trees = new List<GameObject> { Host.Prefab(new GameObject("tree") { tag = "tree" }) };
-        terrain.Flowers = new List<GameObject> { Host.Prefab(new GameObject("flower") { tag = "flower" }) };
+        terrain.Trees = new List<GameObject> { Prefab("tree") };
+        terrain.Flowers = new List<GameObject> { Prefab("flower") };
         List<MeshFilter> Shown() => Enumerable.Range(0, terrain.transform.childCount).Select(i => terrain.transform.GetChild(i))
             .Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<MeshFilter>()).ToList();
         void Wait()
