@@ -44,7 +44,6 @@ namespace UnityEngine.InputSystem
             x = new AxisControl { read = () => value.x };
             y = new AxisControl { read = () => value.y };
         }
-        public Vector2 ReadValue() => value;
     }
     public class Mouse
     {
@@ -132,15 +131,15 @@ namespace Cinemachine
 
 namespace Unity.Collections
 {
-    public enum Allocator { Temp, TempJob, Persistent }
-    public enum NativeArrayOptions { UninitializedMemory, ClearMemory }
+    public enum Allocator { Persistent }
+    public enum NativeArrayOptions { UninitializedMemory }
     [AttributeUsage(AttributeTargets.Field)] public class ReadOnlyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class WriteOnlyAttribute : Attribute { }
     /// <summary>A plain managed array behind the native array's face.</summary>
     public struct NativeArray<T> : IDisposable where T : struct
     {
         T[] items;
-        public NativeArray(int length, Allocator allocator, NativeArrayOptions options = NativeArrayOptions.ClearMemory) { items = new T[length]; }
+        public NativeArray(int length, Allocator allocator, NativeArrayOptions options) { items = new T[length]; }
         public T this[int index] { get => items[index]; set => items[index] = value; }
         public int Length => items.Length;
         public void Dispose() { }

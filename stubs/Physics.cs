@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
         public Transform transform => collider.transform;
@@ -30,7 +30,7 @@ namespace UnityEngine
     public class ControllerColliderHit
     {
         public Collider collider;
-        public Vector3 moveDirection, point;
+        public Vector3 moveDirection;
         public GameObject gameObject => collider.gameObject;
     }
 
@@ -80,8 +80,6 @@ namespace UnityEngine
         internal override Bounds? Box() => sharedMesh == null ? (Bounds?)null : WorldBox(sharedMesh.bounds);
     }
 
-    public enum CollisionFlags { None }
-
     public class CharacterController : Collider
     {
         public float radius = 0.5f, height = 2;
@@ -89,7 +87,7 @@ namespace UnityEngine
         internal override Bounds? Box() => new Bounds(transform.position + center, new Vector3(radius * 2, height, radius * 2));
 
         /// <summary>Moves the transform, then reports each solid collider it overlaps.</summary>
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             transform.position += motion;
             Bounds own = bounds;
@@ -97,25 +95,22 @@ namespace UnityEngine
                 World.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit
                 {
                     collider = other,
-                    moveDirection = motion.normalized,
-                    point = other.bounds.center
+                    moveDirection = motion.normalized
                 });
-            return CollisionFlags.None;
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
+    /// <summary>A body of mass 1; a kinematic one is moved by its transform alone.</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
         public bool useGravity = true;
         public bool isKinematic;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force *= Time.fixedDeltaTime;
-            velocity += mode == ForceMode.Force || mode == ForceMode.Impulse ? force / mass : force;
+            if (!isKinematic) velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime : force;
         }
     }
 
@@ -172,7 +167,6 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || !(c.Box() is Bounds b)) continue;
                 float tMin = 0, tMax = maxDistance;
-                int axis = -1;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
                 {
@@ -183,14 +177,12 @@ namespace UnityEngine
                     }
                     float t1 = (b.min[i] - ray.origin[i]) / ray.direction[i], t2 = (b.max[i] - ray.origin[i]) / ray.direction[i];
                     if (t1 > t2) (t1, t2) = (t2, t1);
-                    if (t1 > tMin) { tMin = t1; axis = i; }
+                    tMin = Mathf.Max(tMin, t1);
                     tMax = Mathf.Min(tMax, t2);
                     miss = tMin > tMax;
                 }
-                if (miss || axis < 0 || (found && tMin >= hit.distance)) continue;
-                Vector3 normal = Vector3.zero;
-                normal[axis] = -Mathf.Sign(ray.direction[axis]);
-                hit = new RaycastHit { point = ray.origin + ray.direction * tMin, normal = normal, distance = tMin, collider = c };
+                if (miss || tMin <= 0 || (found && tMin >= hit.distance)) continue;
+                hit = new RaycastHit { point = ray.origin + ray.direction * tMin, distance = tMin, collider = c };
                 found = true;
             }
             return found;

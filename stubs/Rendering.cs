@@ -113,8 +113,8 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum FilterMode { Point }
+    public enum TextureWrapMode { Clamp }
     public class Texture : Object
     {
         public int width, height;
@@ -144,9 +144,9 @@ namespace UnityEngine
     }
     public class Sprite : Object { }
 
-    public enum CameraClearFlags { Skybox, Color, Depth, Nothing }
-    public enum DepthTextureMode { None, Depth }
-    public enum RenderingPath { Forward, DeferredShading }
+    public enum CameraClearFlags { Color }
+    public enum DepthTextureMode { None }
+    public enum RenderingPath { Forward }
 
     public class Camera : Behaviour
     {
@@ -230,7 +230,6 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetTrigger(string name) => parameters[name] = true;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
         public void SetLayerWeight(int layer, float weight) => layers[layer] = weight;
         public float GetLayerWeight(int layer) => layers.TryGetValue(layer, out float w) ? w : layer == 0 ? 1 : 0;
         public void CrossFade(string stateName, float normalizedTransitionDuration) => state = stateName;

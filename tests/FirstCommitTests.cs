@@ -358,6 +358,9 @@ public class FirstCommitTests : Scene
         Vector3 centre = projector.material.GetMatrix("ShadowMatrix").MultiplyPoint3x4(p + ctrl.transform.forward * 5);
         Assert.Equal(0, centre.x, 3);
         Assert.Equal(0, centre.y, 3);
+        cam.transform.position += new Vector3(5, 0, 0);
+        Run(1);
+        Assert.Equal(p.x + 5, ctrl.transform.position.x, 2);
     }
 
     [Fact]

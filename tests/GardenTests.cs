@@ -190,6 +190,7 @@ public class GardenTests : Scene
         segment.GetComponent<Rigidbody>().useGravity = false;
         segment.GetComponent<wormHead>().enabled = false;
         segment.GetComponent<wormHead>().speed = 0;
+        Host.Set(segment.GetComponent<wormHead>(), "Partical", Prefab("dirt"));
         var w = segment.GetComponent<worm>();
         (w.Head, w.Budy, w.Tail, w.Health1, w.minDistance) = (Host.Prefab(head), body, body, 3, 1);
         var spawner = Add<wormSpawner>("spawner");
@@ -200,6 +201,11 @@ public class GardenTests : Scene
         Assert.True(s[0].NextGamobject == s[1].gameObject && s[2].LastGamobject == s[1].gameObject && s[3].NextGamobject == null);
         Assert.True(s[0].GetComponent<wormHead>().enabled && !s[1].GetComponent<wormHead>().enabled);
         Assert.True(s[0].transform.GetChild(0).GetComponent<CinemachineImpulseSource>().impulseCount > 0);
+        for (int i = 0; i < 4; i++) s[i].transform.position = new Vector3(0, 0, -3 * i);
+        var ground = Make("ground", typeof(BoxCollider));
+        (ground.layer, ground.GetComponent<BoxCollider>().isTrigger, ground.transform.position) = (3, true, s[3].transform.position);
+        Run(1);
+        Assert.Single(GameObject.FindGameObjectsWithTag("dirt"));
 
         void Hit(int k, int damage)
         {

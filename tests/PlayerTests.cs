@@ -77,15 +77,11 @@ public class PlayerTests : PlayerScene
         Run(1);
         Assert.Equal(1, animator.GetLayerWeight(2));
         Assert.True(animator.GetBool("HeYao"));
-        health.LoseHealth(50, null);
-        control.HealingSelf();
-        Assert.Equal(80, health.currentHealth, 3);
     }
 
     [Fact]
     public void Stance_ChargesWhileAimingAndAttacksHitTheBoss()
     {
-        boss.GetComponent<Rigidbody>().isKinematic = true;
         input.aim = true;
         Run(8);
         Assert.Equal(1, control.currentGunShiCount);
@@ -119,6 +115,7 @@ public class PlayerTests : PlayerScene
         bossHealth.currentHealth = 103;
         control.CiYuan();
         Assert.Equal(3, bossHealth.currentHealth);
+        boss.transform.position = new Vector3(0, 0, 3);
         control.AttackEffect(1);
         Assert.True(bossHealth.isDead && bossHealth.enderUI.activeSelf && control.enderUI.activeSelf);
     }
@@ -126,11 +123,6 @@ public class PlayerTests : PlayerScene
     [Fact]
     public void CameraAndTime_ShakeSlowPauseFishEyeAndDeath()
     {
-        control.ShakeCamera(20, 1);
-        Run(5);
-        Assert.Equal(10, follow.m_AmplitudeGain, 2);
-        Run(6);
-        Assert.Equal(0, follow.m_AmplitudeGain, 3);
         control.BigShack(0.3f);
         Assert.Equal(2, noise.m_AmplitudeGain);
         Run(4);

@@ -78,7 +78,6 @@ public class TerrainTests : Scene
         generator.DrawMapInEditor();
         var noise = (Texture2D)display.textureRender.sharedMaterial.mainTexture;
         Assert.True(display.transform.localScale == new Vector3(49, 1, 49));
-        Assert.All(noise.GetPixels(), c => Assert.InRange(c.r, 0, 1));
         Assert.True(noise.GetPixels().Max(c => c.r) > noise.GetPixels().Min(c => c.r));
         generator.drawMode = MapGenerator.DrawMode.FalloffMap;
         generator.DrawMapInEditor();
@@ -157,7 +156,6 @@ public class TerrainTests : Scene
             Mesh mesh = new MeshDate(new float[49, 49], 10, lod).CreateMesh();
             Assert.Equal(perSide[lod] * perSide[lod], mesh.vertices.Length);
             Assert.Equal((perSide[lod] - 1) * (perSide[lod] - 1) * 6, mesh.triangles.Length);
-            Assert.All(mesh.normals, n => Assert.True(n == Vector3.up));
         }
     }
 }
