@@ -1,10 +1,11 @@
 // The host's part, as Unity would play it: builds in code the objects that a scene of the terrain
-// world holds, feeds the player's move input forward and runs frames for ten simulated seconds,
-// printing what the game's own code made of it each second.
+// world holds, sends the player's move action forward to its PlayerInput and runs frames for ten
+// simulated seconds, printing what the game's own code made of it each second.
 using System;
 using System.Collections.Generic;
 using StarterAssets;
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 static class Program
 {
@@ -19,29 +20,14 @@ static class Program
     {
         Host.Clear();
 
-        // The player, with its inventory of six slots.
-        GameObject player = Make("player", typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(PlayerInventory));
+        // The player, with the inventory that spreads the grass around it.
+        GameObject player = Make("player", typeof(PlayerInput), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(PlayerInventory));
         player.tag = "Player";
         player.transform.position = new Vector3(0, 30, 0);
         ThirdPersonController controller = player.GetComponent<ThirdPersonController>();
         controller.moveSpeed = 8;
         controller.CinemachineCameraTarget = new GameObject("camera target");
-        InventoryManger inventory = Make("inventory", typeof(InventoryManger)).GetComponent<InventoryManger>();
-        inventory.tag = "InventoryManger";
-        inventory.inventorySlots = new List<InventorySlot>();
-        for (int i = 0; i < 6; i++)
-        {
-            InventorySlot slot = Make("slot", typeof(UnityEngine.UI.Image), typeof(InventorySlot)).GetComponent<InventorySlot>();
-            slot.slotImage = slot.GetComponent<UnityEngine.UI.Image>();
-            inventory.inventorySlots.Add(slot);
-        }
-        GameObject icon = Make("item", typeof(UnityEngine.UI.Image), typeof(InventoryItem));
-        icon.GetComponent<InventoryItem>().image = icon.GetComponent<UnityEngine.UI.Image>();
-        icon.GetComponent<InventoryItem>().countText = Make("count", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
-        icon.GetComponent<InventoryItem>().countText.transform.SetParent(icon.transform);
-        inventory.inventoryItemPrefab = Host.Prefab(icon);
         PlayerInventory playerInventory = player.GetComponent<PlayerInventory>();
-        playerInventory.inventoryManger = inventory;
 
         // The map generator and its data.
         MapGenerator generator = Make("map generator", typeof(MapGenerator)).GetComponent<MapGenerator>();
@@ -79,12 +65,16 @@ static class Program
         spawner.toolSettings.normalLimit = 0.4f;
         playerInventory.grassSpawner = spawner.gameObject;
 
-        // Ten seconds of walking forward, fifty frames a second.
-        StarterAssetsInputs input = player.GetComponent<StarterAssetsInputs>();
-        input.move = new Vector2(0, 1);
+        // Ten seconds of walking forward, fifty frames a second: the first frame wakes the scene,
+        // then the stick is pushed forward.
+        PlayerInput playerInput = player.GetComponent<PlayerInput>();
         for (int frame = 1; frame <= 500; frame++)
         {
             Host.Tick(0.02f);
+            if (frame == 1)
+            {
+                Host.Action(playerInput, "Move", new Vector2(0, 1));
+            }
             System.Threading.Thread.Sleep(2);
             if (frame % 50 != 0)
             {

@@ -50,9 +50,19 @@ namespace UnityEngine.InputSystem
         public static Mouse current { get; } = new Mouse();
         public Vector2Control scroll { get; } = new Vector2Control();
     }
+    /// <summary>An action's value as the device sent it: a Vector2, or a bool for a button.</summary>
+    public class InputValue
+    {
+        internal object value;
+        public T Get<T>() where T : struct => (T)value;
+        public bool isPressed => value is bool pressed && pressed;
+    }
+    /// <summary>Hands each action that the host sends it (Host.Action) on to the scripts of its
+    /// object as On&lt;Action&gt;(InputValue), as "Send Messages" does.</summary>
     public class PlayerInput : MonoBehaviour
     {
         public bool neverAutoSwitchControlSchemes;
+        internal void Send(string action, object value) => World.Send(gameObject, "On" + action, new InputValue { value = value });
     }
 }
 

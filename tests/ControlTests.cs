@@ -7,13 +7,12 @@ using Xunit;
 public class ControlTests : Scene
 {
     GameObject player;
-    StarterAssetsInputs input => player.GetComponent<StarterAssetsInputs>();
     ThirdPersonController controller => player.GetComponent<ThirdPersonController>();
     List<WeaponConfig> configs => player.GetComponent<ComboManger>().weaponConfigs;
 
     public ControlTests()
     {
-        player = Make("player", typeof(Animator), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(ComboManger), typeof(ComboInput));
+        player = Make("player", typeof(Animator), typeof(UnityEngine.InputSystem.PlayerInput), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(ComboManger), typeof(ComboInput));
         player.tag = "Player";
         controller.CinemachineCameraTarget = new GameObject("target");
         configs.Add(Config("staff"));
@@ -24,12 +23,12 @@ public class ControlTests : Scene
     [Fact]
     public void ThirdPersonController_MovesFacesAndLooks()
     {
-        input.move = new Vector2(0, 1);
+        Act(player, "Move", new Vector2(0, 1));
         Run(1);
         Assert.True(player.transform.position == new Vector3(0, 0, 0.2f));
         controller.SetMoveSpeedPower(2);
         controller.SetRotateOnMove(false);
-        input.move = new Vector2(1, 0);
+        Act(player, "Move", new Vector2(1, 0));
         Run(1);
         Assert.True(player.transform.position == new Vector3(0.4f, 0, 0.2f));
         Assert.True(player.transform.forward == Vector3.forward);
@@ -39,7 +38,7 @@ public class ControlTests : Scene
         controller.SetMoveSpeedPower(0);
         Run(1);
         Assert.True(player.transform.position == new Vector3(0.8f, 0, 0.2f));
-        input.look = new Vector2(10, 0);
+        Act(player, "Look", new Vector2(10, 0));
         controller.SetSensitivity(0.5f);
         Run(1);
         Assert.Equal(5, controller.CinemachineCameraTarget.transform.eulerAngles.y, 3);
@@ -50,10 +49,10 @@ public class ControlTests : Scene
 
     void Press(bool aim)
     {
-        input.aim = aim;
-        input.shoot = true;
+        Act(player, "Aim", aim);
+        Act(player, "Shoot", true);
         Run(1);
-        input.shoot = false;
+        Act(player, "Shoot", false);
         Run(1);
     }
 
@@ -74,7 +73,7 @@ public class ControlTests : Scene
         Press(true);
         Assert.Equal("staff0", animator.state);
         Assert.Equal(0.4f, combo.shiPoTime, 3);
-        input.aim = false;
+        Act(player, "Aim", false);
         Run(1);
         Assert.Equal(0.3f, combo.shiPoTime, 3);
         Assert.Equal(configs[0].m_heavyComboConfigs[0].m_animatorStateName, animator.state);
@@ -96,7 +95,7 @@ public class ControlTests : Scene
         var target = controller.CinemachineCameraTarget.transform;
         Host.MouseAt(new Vector3(500, 600, 0));
         Host.KeyDown(KeyCode.Tab);
-        input.look = new Vector2(10, 0);
+        Act(player, "Look", new Vector2(10, 0));
         Run(1);
         Assert.True(wheel.changeRoot.activeSelf && Cursor.visible && Cursor.lockState == CursorLockMode.None);
         float yaw = target.eulerAngles.y;

@@ -270,11 +270,11 @@ public class FirstCommitTests : Scene
     [Fact]
     public void HorseHand_PlaysWhileNotSprinting()
     {
-        var input = Add<StarterAssets.StarterAssetsInputs>("player");
-        input.tag = "Player";
+        var player = Make("player", typeof(UnityEngine.InputSystem.PlayerInput), typeof(StarterAssets.StarterAssetsInputs));
+        player.tag = "Player";
         var audio = Make("horse", typeof(AudioSource), typeof(HorseHand)).GetComponent<AudioSource>();
         Run(2);
-        input.sprint = true;
+        Act(player, "Sprint", true);
         Run(2);
         Assert.Equal(2, audio.playCount);
     }

@@ -40,9 +40,8 @@ public class GardenTests : Scene
     public void TPSControl_PlantsOnHoveredGroundAimsAndShoots()
     {
         Add<Camera>("camera").tag = "MainCamera";
-        var player = Make("player", typeof(Animator), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(TPSControl));
+        var player = Make("player", typeof(Animator), typeof(UnityEngine.InputSystem.PlayerInput), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(TPSControl));
         player.GetComponent<ThirdPersonController>().CinemachineCameraTarget = new GameObject("target");
-        var input = player.GetComponent<StarterAssetsInputs>();
         var control = player.GetComponent<TPSControl>();
         var rig = Add<UnityEngine.Animations.Rigging.Rig>("rig");
         rig.weight = 0;
@@ -81,9 +80,9 @@ public class GardenTests : Scene
         Assert.True(slots[0].chosenImage.activeSelf);
         Assert.Equal(Color.red, ground.GetComponent<MeshRenderer>().material.color);
 
-        input.shoot = true;
+        Act(player, "Shoot", true);
         Run(1);
-        input.shoot = false;
+        Act(player, "Shoot", false);
         Assert.Equal("50", text.text);
         Assert.True(plot.hasPlant && !slots[0].canPlant);
         Assert.True(plot.currentPlant.transform.position == ground.transform.position);
@@ -92,7 +91,7 @@ public class GardenTests : Scene
         Object.Destroy(plot.currentPlant);
         Run(2);
         Assert.False(plot.hasPlant);
-        void Shoot() { input.shoot = true; Run(1); input.shoot = false; }
+        void Shoot() { Act(player, "Shoot", true); Run(1); Act(player, "Shoot", false); }
         Shoot();
         Assert.False(plot.hasPlant);
         Run(9);
@@ -101,9 +100,9 @@ public class GardenTests : Scene
         Shoot();
         Assert.False(plot.hasPlant);
 
-        input.Rc = true;
+        Act(player, "Rc", true);
         Run(1);
-        input.Rc = false;
+        Act(player, "Rc", false);
         Assert.True(slots[1].chosenImage.activeSelf && !slots[0].chosenImage.activeSelf);
         Run(3);
         Host.Scroll(1);
@@ -116,7 +115,8 @@ public class GardenTests : Scene
         Assert.Equal(1.2f, sun.intensity, 3);
 
         ground.tag = "fireTrunk";
-        input.aim = input.shoot = true;
+        Act(player, "Aim", true);
+        Act(player, "Shoot", true);
         Run(2);
         Assert.True(rig.weight > 0.9f);
         var shot = GameObject.FindGameObjectWithTag("bullet");

@@ -46,7 +46,7 @@ public abstract class PlayerScene : Scene
             perlin = v.GetComponent<CinemachineBasicMultiChannelPerlin>();
             return v.GetComponent<CinemachineVirtualCamera>();
         }
-        player = Make("player", typeof(Animator), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(Health),
+        player = Make("player", typeof(Animator), typeof(UnityEngine.InputSystem.PlayerInput), typeof(StarterAssetsInputs), typeof(ThirdPersonController), typeof(Health),
             typeof(ComboManger), typeof(ComboInput), typeof(GhostShadow), typeof(Dingshen), typeof(WELVAVEL_TPSControler));
         player.tag = "Player";
         control = player.GetComponent<WELVAVEL_TPSControler>();

@@ -23,7 +23,7 @@ public class PlayerTests : PlayerScene
     public void Dingshen_FreezesTheBossOnceWhenReady()
     {
         var bossAnimator = boss.GetComponent<Animator>();
-        input.ding = true;
+        Act(player, "Ding", true);
         Run(2);
         Assert.Equal(0, bossAnimator.speed);
         Run(5);
@@ -31,7 +31,7 @@ public class PlayerTests : PlayerScene
         Assert.NotNull(boss.GetComponentInChildren<GhostItem>());
         Run(16);
         Assert.Equal(1, bossAnimator.speed);
-        input.ding = true;
+        Act(player, "Ding", true);
         Run(2);
         Assert.Equal(1, bossAnimator.speed);
         Assert.True(input.ding);
@@ -40,25 +40,25 @@ public class PlayerTests : PlayerScene
     [Fact]
     public void Moves_RollDodgeTransformAndDrink()
     {
-        input.roll = true;
+        Act(player, "Roll", true);
         Run(1);
         Assert.Equal("翻滚", animator.state);
         Assert.Equal(0.5f, health.wuDiTime, 3);
         player.GetComponent<ComboInput>().shiPoTime = 0.3f;
-        input.roll = true;
+        Act(player, "Roll", true);
         Run(1);
         Assert.Equal("完美闪避", animator.state);
         Assert.Equal(player.transform, GameObject.FindGameObjectWithTag("dash").transform.parent);
         Assert.NotNull(Object.FindObjectOfType<GhostItem>());
         for (int i = 0; i < 4; i++) control.LoseEnergy();
         Assert.Equal(20, control.energyBar.currentHealth, 3);
-        input.roll = true;
+        Act(player, "Roll", true);
         Run(1);
         Assert.True(input.roll);
         Run(6);
         Assert.False(input.roll);
 
-        input.bian = true;
+        Act(player, "Bian", true);
         Run(1);
         Assert.False(control.GunShiUI.activeSelf);
         Assert.True(control.anotherGunShiUI.activeSelf && control.weapons[1].activeSelf && !control.weapons[0].activeSelf);
@@ -69,11 +69,11 @@ public class PlayerTests : PlayerScene
         Assert.True(control.GunShiUI.activeSelf && control.weapons[0].activeSelf);
         Assert.Equal(configs[0], player.GetComponent<ComboManger>().currentConfig);
         Assert.Equal(0, animator.GetLayerWeight(1));
-        input.bian = true;
+        Act(player, "Bian", true);
         Run(1);
         Assert.False(control.anotherGunShiUI.activeSelf);
 
-        input.h1 = true;
+        Act(player, "H1", true);
         Run(1);
         Assert.Equal(1, animator.GetLayerWeight(2));
         Assert.True(animator.GetBool("HeYao"));
@@ -82,13 +82,13 @@ public class PlayerTests : PlayerScene
     [Fact]
     public void Stance_ChargesWhileAimingAndAttacksHitTheBoss()
     {
-        input.aim = true;
+        Act(player, "Aim", true);
         Run(8);
         Assert.Equal(1, control.currentGunShiCount);
         Assert.Equal(2, Count("bao"));
         Assert.Equal(1 / 3f, control.GunZi.GetComponent<MeshRenderer>().material.GetFloat("_GradientIndex"), 3);
         Assert.True(control.GunZiPartical[0].activeSelf && control.XuliPartical.activeSelf);
-        input.aim = false;
+        Act(player, "Aim", false);
         Run(1);
         var bossAnimator = boss.GetComponent<Animator>();
         control.AttackEffect(0);
@@ -149,7 +149,7 @@ public class PlayerTests : PlayerScene
         Assert.Equal(0, fishEye.GetFloat("_FishEyeScale"));
 
         health.LoseHealth(200, null);
-        input.move = new Vector2(0, 1);
+        Act(player, "Move", new Vector2(0, 1));
         Run(1);
         Assert.True(control.LoseUI.activeSelf && Cursor.visible && Cursor.lockState == CursorLockMode.Confined);
         Assert.False(player.GetComponent<ComboInput>().enabled);

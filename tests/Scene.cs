@@ -32,6 +32,10 @@ public abstract class Scene
     }
     protected static T Add<T>(string name = "go") where T : Component => Make(name).AddComponent<T>();
 
+    /// <summary>Sends an action to the object's PlayerInput, as the device does.</summary>
+    protected static void Act(GameObject player, string action, object value) =>
+        Host.Action(player.GetComponent<UnityEngine.InputSystem.PlayerInput>(), action, value);
+
     protected static void Run(int frames, float dt = 0.1f)
     {
         for (int i = 0; i < frames; i++) Host.Tick(dt);
