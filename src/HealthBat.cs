@@ -18,12 +18,13 @@ public class HealthBat : MonoBehaviour
 
     private void Update()
     {
-        // After a loss, the trailing bar waits 0.5 s, then drains one full bar per second.
+        // After a loss, the trailing bar waits 0.5 s, then drains one full bar per second; while a
+        // heal eases in, it holds the healed value.
         if (duringTime > 0)
         {
             duringTime -= Time.deltaTime;
         }
-        else
+        else if (duringTime2 <= 0)
         {
             if (healthEffect.fillAmount > health.fillAmount)
             {
@@ -42,10 +43,6 @@ public class HealthBat : MonoBehaviour
             // Over 0.5 s, health eases from its old fill (weight 1) to the raised effect fill
             // (weight 0).
             health.fillAmount = Mathf.Lerp(healthEffect.fillAmount, health.fillAmount, duringTime2 * 2);
-        }
-        else
-        {
-            healthEffect.fillAmount = health.fillAmount;
         }
     }
 

@@ -19,9 +19,10 @@ public class MapDate
         this.heightMap = heightMap;
         int size = heightMap.GetLength(0);
         float halfSize = (size - 1) / 2f;
-        for (int y = 0; y < size; y += spacing / 2)
+        //右边和下边与相邻区块共用，留给相邻区块取点
+        for (int y = 0; y < size - 1; y += spacing / 2)
         {
-            for (int x = 0; x < size; x += spacing / 2)
+            for (int x = 0; x < size - 1; x += spacing / 2)
             {
                 Vector3 point = new Vector3(centre.x + x - halfSize, heightMap[x, y] * terrainData.heightMultiplier, centre.y + halfSize - y) * terrainData.uniformScale;
                 //树和花错开排列

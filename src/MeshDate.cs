@@ -29,7 +29,7 @@ public class MeshDate
                 vertices[vertexIndex] = new Vector3(x - halfSize, heightMap[x, y] * heightMultiplier, halfSize - y);
                 uvs[vertexIndex] = new Vector2(x / (float)(size - 1), y / (float)(size - 1));
                 //每个方格两个三角形，顺时针朝上
-                if (x < size - 1 && y < size - 1)
+                if (x + increment < size && y + increment < size)
                 {
                     triangles[triangleIndex++] = vertexIndex;
                     triangles[triangleIndex++] = vertexIndex + verticesPerLine + 1;

@@ -62,10 +62,14 @@ public class MineCraft : MonoBehaviour
         }
     }
 
-    //取走输出物品时消耗原料
+    //取走合成出来的输出物品时消耗原料，手放进去的不消耗
     public void RemoveItem()
     {
-        currentRecipe.ReMoveInputItem(this);
+        if (currentRecipe != null)
+        {
+            currentRecipe.ReMoveInputItem(this);
+            currentRecipe = null;
+        }
     }
 
     public void SpawnNewItem(Item item, InventorySlot slot)

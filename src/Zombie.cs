@@ -17,7 +17,11 @@ public class Zombie : MonoBehaviour
     {
         Vector3 target = player.position;
         target.y = transform.position.y;
-        transform.forward = target - transform.position;
+        // Standing on the player, it has no direction to turn to and keeps its facing.
+        if (target != transform.position)
+        {
+            transform.forward = target - transform.position;
+        }
         transform.position = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
     }
 }

@@ -31,9 +31,10 @@ public class plantSlot : MonoBehaviour
 
     public void ResetColeDown()
     {
-        canPlant = false;
+        //冷却时间为0时立即可用
+        canPlant = coldTime <= 0;
         t = coldTime;
-        coldImage.fillAmount = 1;
+        coldImage.fillAmount = canPlant ? 0 : 1;
     }
 
     public void ChoseSlot()

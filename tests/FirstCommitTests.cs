@@ -60,14 +60,17 @@ public class FirstCommitTests : Scene
     }
 
     [Fact]
-    public void Health_LosesWithBarAndTrailingBarCatchesUp()
+    public void Health_LosesWithBarTrailingBarWaitsAndDrainsHealEndsOnTheNewValue()
     {
         var health = Boss(out HealthBat bar);
         health.LoseHealth(4, health.transform);
         Assert.Equal(6, health.currentHealth);
         Assert.Equal(0.6f, bar.health.fillAmount, 3);
-        Assert.Equal(1f, bar.healthEffect.fillAmount);
         Run(1);
+        Assert.Equal(1f, bar.healthEffect.fillAmount);
+        Run(6);
+        Assert.InRange(bar.healthEffect.fillAmount, 0.75f, 0.95f);
+        Run(10);
         Assert.Equal(0.6f, bar.healthEffect.fillAmount, 3);
         health.AddHealth(0.3f);
         Assert.Equal(9, health.currentHealth, 3);
@@ -76,6 +79,7 @@ public class FirstCommitTests : Scene
         Assert.InRange(bar.health.fillAmount, 0.61f, 0.89f);
         Run(5);
         Assert.Equal(0.9f, bar.health.fillAmount, 3);
+        Assert.Equal(0.9f, bar.healthEffect.fillAmount, 3);
         health.AddHealth(0.5f);
         Assert.Equal(10, health.currentHealth);
         Assert.Single(GameObject.FindGameObjectsWithTag("hurt"));

@@ -104,6 +104,9 @@ public class GardenTests : Scene
         Run(1);
         Act(player, "Rc", false);
         Assert.True(slots[1].chosenImage.activeSelf && !slots[0].chosenImage.activeSelf);
+        (slots[1].coldTime, slots[1].price) = (0, 0);
+        Shoot();
+        Assert.True(plot.hasPlant && slots[1].canPlant);
         Run(3);
         Host.Scroll(1);
         Run(1);

@@ -170,6 +170,12 @@ public class InventoryTests : Scene
         Click(axe);
         Assert.Equal(axe.gameObject, manager.currentItem);
         Assert.True(In(craftSlots[0]) == null && In(craftSlots[1]) == null && In(table.outPutSlot) == null);
+        Click(table.outPutSlot);
+        table.SpawnNewItem(wood, craftSlots[0]);
+        table.SpawnNewItem(stone, craftSlots[1]);
+        In(craftSlots[0]).count = 3;
+        Click(axe);
+        Assert.Equal(3, In(craftSlots[0]).count);
     }
 
     [Fact]

@@ -182,7 +182,12 @@ public class PlayerTests : PlayerScene
         boss.transform.position = new Vector3(3, 0, 4);
         Run(5);
         Assert.Equal(4.5f, boss.transform.position.magnitude, 3);
-        Assert.True(Vector3.Angle(boss.transform.forward, -boss.transform.position) < 1);
+        Vector3 facing = boss.transform.forward;
+        Assert.True(Vector3.Angle(facing, -boss.transform.position) < 1);
+        boss.GetComponent<Zombie>().speed = 100;
+        Run(2);
+        Assert.True(boss.transform.position == Vector3.zero && boss.transform.forward == facing);
+        boss.transform.position = new Vector3(3, 0, 4);
         bossHealth.LoseHealth(100, null);
         Vector3 at = boss.transform.position;
         Run(3);

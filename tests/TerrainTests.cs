@@ -55,7 +55,9 @@ public class TerrainTests : Scene
         Assert.Equal(centre.sharedMesh, centre.GetComponent<MeshCollider>().sharedMesh);
         Assert.Single(shown, f => f.GetComponent<MeshCollider>().sharedMesh != null);
         var trees = GameObject.FindGameObjectsWithTag("tree");
-        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("flower"));
+        var flowers = GameObject.FindGameObjectsWithTag("flower").Select(f => (f.transform.position.x, f.transform.position.z)).ToList();
+        Assert.NotEmpty(flowers);
+        Assert.Equal(flowers.Count, flowers.Distinct().Count());
         Assert.All(trees.Where(t => t.transform.parent == centre.transform), t =>
             Assert.Contains(centre.sharedMesh.vertices, v => (centre.transform.localToWorldMatrix.MultiplyPoint3x4(v) - t.transform.position).magnitude < 1e-3f));
         Assert.Contains(trees, t => t.transform.parent == centre.transform);
@@ -150,12 +152,11 @@ public class TerrainTests : Scene
         var local = Noise.GenerateNoiseMap(49, data, Vector2.zero).Cast<float>().ToList();
         Assert.Equal(0, local.Min());
         Assert.Equal(1, local.Max());
-        int[] perSide = { 49, 25, 13 };
-        for (int lod = 0; lod < 3; lod++)
+        foreach (var (lod, side) in new[] { (0, 49), (1, 25), (2, 13), (5, 5) })
         {
             Mesh mesh = new MeshDate(new float[49, 49], 10, lod).CreateMesh();
-            Assert.Equal(perSide[lod] * perSide[lod], mesh.vertices.Length);
-            Assert.Equal((perSide[lod] - 1) * (perSide[lod] - 1) * 6, mesh.triangles.Length);
+            Assert.Equal(side * side, mesh.vertices.Length);
+            Assert.Equal((side - 1) * (side - 1) * 6, mesh.triangles.Length);
         }
     }
 }
