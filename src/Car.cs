@@ -35,7 +35,7 @@ public class Car : MonoBehaviour
     void Update()
     {
         //根据停车的位置是否停下？
-        if (Vector3.Distance(transform.position, carPos[carPosIndex].transform.position) > 0.3f&&!isT&&carPos.Length>=9&&IsCar)
+        if (!isT&&carPos.Length>=9&&IsCar&&Vector3.Distance(transform.position, carPos[carPosIndex].transform.position) > 0.3f)
         {
             // Moves only when at least nine CarPos objects exist. Lerp covers a fixed share of the
             // remaining gap each frame (2 × 0.016 is about 3%), so the car slows near the spot.
@@ -45,7 +45,7 @@ public class Car : MonoBehaviour
         }
         // Once within 0.3 units, isT is set and never cleared here, so the car stops being pulled
         // and falls under gravity.
-        if(Vector3.Distance(transform.position, carPos[carPosIndex].transform.position) < 0.3f)
+        if(carPos.Length>0&&Vector3.Distance(transform.position, carPos[carPosIndex].transform.position) < 0.3f)
         {
             isT = true;
             gameObject.GetComponent<Rigidbody>().useGravity = true;

@@ -41,7 +41,7 @@ public class Disapper : MonoBehaviour
         if (isDisapper)
         {
             skin.material = skinDisapper;
-            var disMaterials = mesh.materials;
+            var disMaterials = mesh.sharedMaterials;
             for (int i = 0; i < 3; i++)
             {
                 disMaterials[i] = meshDisapper; 
@@ -63,7 +63,7 @@ public class Disapper : MonoBehaviour
             else
             {
                 skin.material = skinMaterial;
-                var oriMaterials = mesh.materials;
+                var oriMaterials = mesh.sharedMaterials;
                 for (int i = 0; i < 3; i++)
                 {
                     oriMaterials[i] = meshMaterial[i];

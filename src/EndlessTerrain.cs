@@ -109,8 +109,8 @@ public class EndlessTerrain : MonoBehaviour
         }//更新原来已经存储信息的可见区块的地图数据
 
 
-        int currentChunkCoordX = Mathf.RoundToInt(viewerPostion.x / chunkSize);//获取视角对应的当前区块的坐标x
-        int currentChunkCoordY = Mathf.RoundToInt(viewerPostion.y / chunkSize);//获取视角对应的当前区块的坐标y
+        int currentChunkCoordX = Mathf.RoundToInt(viewerPostion.x / (chunkSize - 1));//获取视角对应的当前区块的坐标x
+        int currentChunkCoordY = Mathf.RoundToInt(viewerPostion.y / (chunkSize - 1));//获取视角对应的当前区块的坐标y
         for (int yOffset = -chunkVisibleInViewDst; yOffset <= chunkVisibleInViewDst; yOffset++)
             for (int xOffset = -chunkVisibleInViewDst; xOffset <= chunkVisibleInViewDst; xOffset++)
             {

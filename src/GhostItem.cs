@@ -9,6 +9,7 @@ public class GhostItem : MonoBehaviour
     {
         if (deleteTime - Time.time <= 0)
         {
+            Destroy(GetComponent<MeshFilter>().sharedMesh);
             Destroy(gameObject);
         }
     }

@@ -230,7 +230,7 @@ public class GrassSpawener : MonoBehaviour
     {
         // grassCompute is only assigned in Awake, when a GrassComputeScript was found.
         grassAmount = grassData.Count;
-        grassCompute.Reset();
+        grassCompute?.Reset();
     }
 
     /// <summary>

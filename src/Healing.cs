@@ -32,7 +32,7 @@ public class Healing : MonoBehaviour
             selfHealth.LoseHealth(1);
 
             //恢复
-            if (currentHealingCount == maxHealingCount)
+            if (currentHealingCount + 1 == maxHealingCount)
             {
                 player.GetComponent<Health>().AddHealth(1);
             }

@@ -84,7 +84,7 @@ public class Health : MonoBehaviour
                 if (hurtPartical != null)
                 {
                     if (isHalf)
-                        Instantiate(hurtPartical, transform.position + Vector3.up * yOffest, halfTransform.rotation);
+                        Instantiate(hurtPartical, halfTransform.transform.position + Vector3.up * yOffest, halfTransform.rotation);
                     else
                         Instantiate(hurtPartical, transform.position, transform.rotation);
                 }

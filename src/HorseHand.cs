@@ -17,8 +17,8 @@ public class HorseHand : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Play is called on every frame the player is not sprinting.
-        if (!player.GetComponent<StarterAssetsInputs>().sprint)
+        // On frames the player is not sprinting, Play starts the sound again once it has ended.
+        if (!player.GetComponent<StarterAssetsInputs>().sprint && !audioSource.isPlaying)
         {
             audioSource.Play();
         }

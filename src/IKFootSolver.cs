@@ -55,7 +55,10 @@ public class IKFootSolver : MonoBehaviour
             lerp += Time.deltaTime * speed;
         }
         else
+        {
             oldPos = newPos;
+            currentPos = newPos;
+        }
     }
 
 }

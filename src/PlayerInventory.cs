@@ -99,8 +99,8 @@ public class PlayerInventory : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Tab))
         {
-            // Cursor visibility stands in for whether a panel is open, and both Tab and E read it.
-            if (Cursor.visible)
+            // Tab and E each toggle their own panel.
+            if (inventoryGameobject.activeSelf)
             {
                 CloseInventory();
             }
@@ -111,7 +111,7 @@ public class PlayerInventory : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.E))
         {
-            if (Cursor.visible)
+            if (craftGameobject.activeSelf)
             {
                 CloseCraft();
             }

@@ -230,7 +230,6 @@ public class TPSControl : MonoBehaviour
             Vector3 aimDir = (hitPoint - transform.position).normalized;
             transform.forward = Vector3.Lerp(transform.forward, aimDir, Time.deltaTime * 20);
             Vector3 aimDir1 = (target - bulletPos.position).normalized;
-            t -= Time.deltaTime;
             if (t > 0)
             {
                 t -= Time.deltaTime;

@@ -31,7 +31,7 @@ public class tree : MonoBehaviour
         {
             currenHealth -= dam;
         }
-        else
+        if (currenHealth <= 0)
         {
             currenHealth = 0;
             for (int i = 0; i < dropItemCount; i++) {

@@ -53,14 +53,14 @@ public class worm : MonoBehaviour
     void Update()
     {
         meshRender.material.SetFloat("_emission", slefEmission);
+        if(meshRender.material.GetFloat("_emission") > 0)
+        {
+
+            slefEmission -= Time.deltaTime * 3;
+        }
         if (LastGamobject != null)
         {
             
-            if(meshRender.material.GetFloat("_emission") > 0)
-            {
-
-                slefEmission -= Time.deltaTime * 3;
-            }
             dis = Vector3.Distance(LastGamobject.transform.position, transform.position);
             Vector3 dir1 = LastGamobject.transform.position;
             float Slerp1 = (Time.deltaTime*dis)/minDistance;// 比较参数
@@ -83,7 +83,7 @@ public class worm : MonoBehaviour
             collision.gameObject.GetComponent<MeshRenderer>().enabled = false;
             Health1 -= collision.gameObject.GetComponent<bullet>().danmage;
             AllHeath.LoseHealth(collision.gameObject.GetComponent<bullet>().danmage, transform);
-            if (Health1 < 0)
+            if (Health1 <= 0)
             {
                 gameObject.GetComponent<Collider>().enabled = false;
                 if (LastGamobject != null)
@@ -119,7 +119,7 @@ public class worm : MonoBehaviour
             other.gameObject.GetComponent<MeshRenderer>().enabled = false;
             Health1 -= other.gameObject.GetComponent<bullet>().danmage;
             AllHeath.LoseHealth(other.gameObject.GetComponent<bullet>().danmage, transform);
-            if (Health1 < 0)
+            if (Health1 <= 0)
             {
                 gameObject.GetComponent<Collider>().enabled = false;
                 if (LastGamobject != null)

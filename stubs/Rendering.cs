@@ -1,6 +1,6 @@
 // Stand-in for Unity's rendering, sound and animation: they hold their data and draw nothing.
 // Mesh, MeshFilter, the renderers, Material, Shader, textures, Camera, GL, Projector, Light,
-// AudioSource and Animator.
+// AudioClip, AudioSource and Animator.
 using System;
 using System.Collections.Generic;
 
@@ -213,10 +213,26 @@ namespace UnityEngine
         public float intensity = 1;
     }
 
+    /// <summary>A clip is only its length in seconds.</summary>
+    public class AudioClip : Object
+    {
+        public float length { get; private set; }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, length = lengthSamples / (float)frequency };
+    }
+
+    /// <summary>Play starts the clip from its beginning, and it plays for the clip's length.</summary>
     public class AudioSource : Behaviour
     {
+        public AudioClip clip;
         public int playCount;
-        public void Play() => playCount++;
+        float end;
+        public bool isPlaying => Time.time < end;
+        public void Play()
+        {
+            playCount++;
+            end = Time.time + (clip == null ? 0 : clip.length);
+        }
     }
 
     /// <summary>Keeps parameters, speed, layer weights and the last state given to CrossFade.</summary>

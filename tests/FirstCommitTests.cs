@@ -162,11 +162,12 @@ public class FirstCommitTests : Scene
         Assert.True(boss.GetComponent<HXF>().isStone);
         var item = Object.FindObjectOfType<GhostItem>();
         Assert.Equal(ghost.TailMaterial, item.meshRenderer.sharedMaterial);
-        Assert.Equal(3, item.GetComponent<MeshFilter>().mesh.vertices.Length);
+        var baked = item.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(3, baked.vertices.Length);
         Run(29);
         Assert.True(item != null);
         Run(2);
-        Assert.True(item == null);
+        Assert.True(item == null && baked == null);
         ghost.MeshSpawnDingshen();
         item = Object.FindObjectOfType<GhostItem>();
         Assert.Equal(boss.transform, item.transform.parent);
@@ -277,9 +278,10 @@ public class FirstCommitTests : Scene
         var player = Make("player", typeof(UnityEngine.InputSystem.PlayerInput), typeof(StarterAssets.StarterAssetsInputs));
         player.tag = "Player";
         var audio = Make("horse", typeof(AudioSource), typeof(HorseHand)).GetComponent<AudioSource>();
-        Run(2);
+        audio.clip = AudioClip.Create("hoof", 25, 1, 100, false);
+        Run(4);
         Act(player, "Sprint", true);
-        Run(2);
+        Run(4);
         Assert.Equal(2, audio.playCount);
     }
 
@@ -398,7 +400,7 @@ public class FirstCommitTests : Scene
     {
         var tree = Add<tree>("tree");
         tree.gameObject.AddComponent<BoxCollider>();
-        tree.maxHealth = 3;
+        tree.maxHealth = 6;
         tree.damLayer = 1 << 9;
         tree.dropItemCount = 2;
         tree.dropItem = Prefab("log");

@@ -120,7 +120,7 @@ public class GardenTests : Scene
         ground.tag = "fireTrunk";
         Act(player, "Aim", true);
         Act(player, "Shoot", true);
-        Run(2);
+        Run(4);
         Assert.True(rig.weight > 0.9f);
         var shot = GameObject.FindGameObjectWithTag("bullet");
         Assert.Equal("fire", shot.GetComponent<MeshRenderer>().sharedMaterial.shader.name);
@@ -219,6 +219,9 @@ public class GardenTests : Scene
         Hit(2, 1);
         Assert.Equal(1, s[2].meshRender.material.GetFloat("_emission"));
         Assert.Equal(99, boss.currentHealth);
+        Hit(0, 1);
+        Run(1);
+        Assert.Equal(0.7f, s[0].meshRender.material.GetFloat("_emission"), 3);
         Hit(1, 5);
         Assert.True(s[0] == null && s[1] == null);
         Assert.Equal(91, boss.currentHealth);

@@ -85,7 +85,8 @@ public class InventoryTests : Scene
         Run(1);
         Assert.Null(manager.GetSelectedItem(false));
 
-        Cursor.visible = false;
+        player.inventoryGameobject.SetActive(false);
+        player.craftGameobject.SetActive(false);
         Host.KeyDown(KeyCode.Tab);
         Run(1);
         Assert.True(player.inventoryGameobject.activeSelf && Cursor.visible);

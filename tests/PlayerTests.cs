@@ -169,6 +169,9 @@ public class PlayerTests : PlayerScene
         control.healing.UseHealing();
         Assert.Equal(2, control.healing.currentHealingCount);
         Assert.Equal(2 / 3f, control.healing.GetComponent<HealthBat>().health.fillAmount, 3);
+        Assert.Equal(100, health.currentHealth, 3);
+        health.LoseHealth(50, null);
+        control.healing.UseHealing();
         Assert.Equal(80, health.currentHealth, 3);
         control.healing.currentHealingCount = 0;
         control.healing.UseHealing();

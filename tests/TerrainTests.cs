@@ -67,6 +67,10 @@ public class TerrainTests : Scene
         Wait();
         Assert.False(centre.gameObject.activeSelf);
         Assert.Equal(25, Shown().Count);
+        viewer.position = new Vector3(2400, 0, 0);
+        Run(1, 0.02f);
+        Wait();
+        Assert.Equal(25, Shown().Count);
     }
 
     [Fact]
@@ -135,6 +139,16 @@ public class TerrainTests : Scene
         Assert.Equal("GrassGround", far.tag);
         Assert.Equal(121, compute.SetGrassPaintedDataList.Count);
         Assert.All(compute.SetGrassPaintedDataList, g => Assert.InRange(g.position.x, 295, 305));
+    }
+
+    [Fact]
+    public void Grass_SpreadsWithoutAComputeScript()
+    {
+        var spawner = Add<GrassSpawener>("spawner");
+        spawner.toolSettings = ScriptableObject.CreateInstance<SO_GrassToolSettings>();
+        Run(1);
+        spawner.GeneratePositions(Ground(Vector3.zero, 0));
+        Assert.Equal(121, spawner.grassData.Count);
     }
 
     [Fact]
