@@ -3,7 +3,7 @@ using StarterAssets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J15 to J17: the third-person controller, the combo and the weapon wheel.</summary>
+/// <summary>The third-person controller, the combo and the weapon wheel.</summary>
 public class ControlTests : Scene
 {
     GameObject player;

@@ -4,7 +4,7 @@ using StarterAssets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J24 to J27: the garden and the worm.</summary>
+/// <summary>The garden and the worm.</summary>
 public class GardenTests : Scene
 {
     static Material Mat(string name) => new Material(Shader.Find(name));

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>J28 to J31: the inventory and crafting.</summary>
+/// <summary>The inventory and crafting.</summary>
 public class InventoryTests : Scene
 {
     GameObject canvas = null;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J5 and J18 to J23: the player and the boss fight.</summary>
+/// <summary>The player and the boss fight.</summary>
 public class PlayerTests : PlayerScene
 {
     static int Count(string tag) => GameObject.FindGameObjectsWithTag(tag).Length;

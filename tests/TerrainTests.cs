@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J32 to J34: the endless terrain, its preview, and the grass.</summary>
+/// <summary>The endless terrain, its preview, and the grass.</summary>
 public class TerrainTests : Scene
 {
     static MapGenerator Generator()

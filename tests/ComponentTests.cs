@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 to J14: jobs whose code is all in the first commit.</summary>
-public class FirstCommitTests : Scene
+/// <summary>The gauges, bars, effects and props that work on their own.</summary>
+public class ComponentTests : Scene
 {
     static GunShi Gauge(float max)
     {
