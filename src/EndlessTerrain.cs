@@ -16,7 +16,7 @@ public class EndlessTerrain : MonoBehaviour
     /// square root. 25 * 25 = 625, so chunks refresh once the viewer has moved more than 25 map
     /// units.
     /// </summary>
-    const float sqrViewweMoveThresholdForChunkUpdate = 25f * 25f;
+    const float sqrViewweMoveThresholdForChunkUpdate = viewweMoveThresholdForChunkUpdate * viewweMoveThresholdForChunkUpdate;
 
     /// <summary>
     /// A collider is assigned only when the viewer is within 15 units of a chunk's bounds. The
@@ -64,7 +64,7 @@ public class EndlessTerrain : MonoBehaviour
         maxViewDst = lod[lod.Length - 1].visibleDesThreshold;//根据LOD的数量设计出最大地形仙子的距离
         // Chunks are placed size - 1 = 48 apart, while their bounds are 49 wide, so neighbouring
         // bounds overlap by one unit.
-        chunkSize = 49;//设置区块大小=地图大小
+        chunkSize = MapGenerator.mapChunkSize;//设置区块大小=地图大小
         // For example, 450 / 49 = 9.18, which rounds to 9. That gives 9 chunks in each direction,
         // so a 19 x 19 grid of coordinates is checked.
         chunkVisibleInViewDst = Mathf.RoundToInt(maxViewDst / chunkSize);//获取要消耗视野距离的区块的数量
