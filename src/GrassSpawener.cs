@@ -138,7 +138,7 @@ public class GrassSpawener : MonoBehaviour
                 NativeArray<Vector3> p = new NativeArray<Vector3>(1, Allocator.Persistent, NativeArrayOptions.UninitializedMemory);
                 NativeArray<Vector3> normals2 = new NativeArray<Vector3>(1, Allocator.Persistent, NativeArrayOptions.UninitializedMemory);
                 NativeArray<float> f = new NativeArray<float>(1, Allocator.Persistent, NativeArrayOptions.UninitializedMemory);
-                var job = new MyJob
+                var job = new MeshSampleJob
                 {
                     CumulativeSizes = cumulativeSizes,
                     MeshColors = c,
@@ -179,17 +179,17 @@ public class GrassSpawener : MonoBehaviour
                     if (Physics.OverlapBox(grassData.position, Vector3.one * .2f, Quaternion.identity, toolSettings.paintBlockMask).Length > 0)
                         point = Vector3.zero;
 
-                    Vector3 normalize = selection.transform.TransformDirection(normals2[0]);
+                    Vector3 worldNormal = selection.transform.TransformDirection(normals2[0]);
                     // Slope filter: the world-space normal's y must lie within normalLimit of 1.
                     // For example, a normalLimit of 0.1 keeps y of 0.9 or more, which allows about
                     // 26 degrees of tilt.
-                    if (normalize.y <= 1 + toolSettings.normalLimit && normalize.y >= 1 - toolSettings.normalLimit && point != Vector3.zero)
+                    if (worldNormal.y <= 1 + toolSettings.normalLimit && worldNormal.y >= 1 - toolSettings.normalLimit && point != Vector3.zero)
                                 {
                                     grassData.color = GetRandomColor();
                                     // Width and length come from the settings, scaled by the
                                     // vertex fade factor.
                                     grassData.length = new Vector2( toolSettings.sizeWidth,toolSettings.sizeLength) * f[0];
-                                    grassData.normal = normalize ;
+                                    grassData.normal = worldNormal ;
                                     this.grassData.Add(grassData);
                     }
                 }
@@ -237,7 +237,7 @@ public class GrassSpawener : MonoBehaviour
     /// Picks a triangle with probability proportional to its area, then a uniform point inside it,
     /// in mesh-local space.
     /// </summary>
-    struct MyJob : IJob
+    struct MeshSampleJob : IJob
     {
         //We can mark this as read only
         [ReadOnly]
@@ -371,8 +371,7 @@ public class GrassSpawener : MonoBehaviour
 
             // The normal is taken from the second vertex only, without interpolation.
             Normals[0] = MeshNormals[MeshTriangles[triIndex*3 + 1]];
-            Vector3 antonio = p0 + t1 * (p1 - p0) + t2 * (p2 - p0);
-            Point[0] = antonio;
+            Point[0] = p0 + t1 * (p1 - p0) + t2 * (p2 - p0);
         }
     }
 
