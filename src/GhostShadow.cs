@@ -60,7 +60,7 @@ public class GhostShadow : MonoBehaviour
             go.AddComponent<MeshFilter>().mesh = mesh;
             MeshRenderer meshrenderer = go.AddComponent<MeshRenderer>();
             meshrenderer.material = TailMaterial;
-            go.transform.localScale = meshRender[i].transform.localScale * 1;
+            go.transform.localScale = meshRender[i].transform.localScale;
             go.transform.position = meshRender[i].transform.position;
             go.transform.rotation = meshRender[i].transform.rotation;
             ghostItem.meshRenderer = meshrenderer;
@@ -101,7 +101,7 @@ public class GhostShadow : MonoBehaviour
             go.AddComponent<MeshFilter>().mesh = mesh;
             MeshRenderer meshrenderer = go.AddComponent<MeshRenderer>();
             meshrenderer.material = dingSheng;
-            go.transform.localScale = meshRender[i].transform.localScale * 1;
+            go.transform.localScale = meshRender[i].transform.localScale;
             go.transform.position = meshRender[i].transform.position;
             go.transform.rotation = meshRender[i].transform.rotation;
             ghostItem.meshRenderer = meshrenderer;

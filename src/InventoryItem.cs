@@ -141,7 +141,7 @@ public class InventoryItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             // rest is held. For example, 7 leaves 3 and holds 4.
             if (Input.GetKey(KeyCode.LeftShift) && gameObject.GetComponent<InventoryItem>().count > 1)//shift管管减
             {
-                int countSub = (int)(gameObject.GetComponent<InventoryItem>().count ) / 2;
+                int countSub = gameObject.GetComponent<InventoryItem>().count / 2;
                 int countSum = gameObject.GetComponent<InventoryItem>().count - countSub;
 
                 transform.GetComponent<InventoryItem>().count = countSum;

@@ -192,9 +192,6 @@ public class WELVAVEL_TPSControler : MonoBehaviour
                 useGunShi = true;
                 aimRigWeight = 1f;
           
-                Vector3 worldAimTarget = mouseWorldPosition;
-                worldAimTarget.y = transform.position.y;
-                Vector3 aimDirection = (worldAimTarget - transform.position).normalized;
                 if (XuLiGunShiCount > 0 && bianShenTime <= 0)
                 {
                     XuliPartical.SetActive(true);
@@ -288,7 +285,7 @@ public class WELVAVEL_TPSControler : MonoBehaviour
                     weapons[1].SetActive(true);
                     var touch = Instantiate(bianShenPar, transform.position + new Vector3(0,1,0), transform.rotation);
                     touch.transform.parent = transform;
-                    touch.transform.localPosition = Vector3.zero + new Vector3(0, 1, 0);
+                    touch.transform.localPosition = new Vector3(0, 1, 0);
                 }
             }
 
