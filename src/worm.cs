@@ -62,13 +62,13 @@ public class worm : MonoBehaviour
         {
             
             dis = Vector3.Distance(LastGamobject.transform.position, transform.position);
-            Vector3 dir1 = LastGamobject.transform.position;
-            float Slerp1 = (Time.deltaTime*dis)/minDistance;// 比较参数
-            if (Slerp1 > 0.5){Slerp1 = 0.5f;}
+            Vector3 targetPosition = LastGamobject.transform.position;
+            float moveStep = (Time.deltaTime*dis)/minDistance;// 比较参数
+            if (moveStep > 0.5){moveStep = 0.5f;}
             Vector3 aimDir1 = (LastGamobject.transform.position - transform.position).normalized;// 转向参数
-            float Slerp2 = Vector3.Angle(transform.forward,aimDir1)/100;
-            transform.position = Vector3.Slerp(transform.position, dir1, Slerp1);
-            transform.forward = Vector3.Slerp(transform.forward, aimDir1, Time.deltaTime / Slerp2).normalized;
+            float turnTime = Vector3.Angle(transform.forward,aimDir1)/100;
+            transform.position = Vector3.Slerp(transform.position, targetPosition, moveStep);
+            transform.forward = Vector3.Slerp(transform.forward, aimDir1, Time.deltaTime / turnTime).normalized;
             
         }
     }

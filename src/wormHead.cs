@@ -48,18 +48,18 @@ public class wormHead : MonoBehaviour
             ChangeWayPoint();
         }
         {
-            // Angle is the seconds the turn takes at MaximumRotationSpeed degrees per second. For
+            // turnTime is the seconds the turn takes at MaximumRotationSpeed degrees per second. For
             // example, 160° at 320 gives 0.5 s, so each frame slerps deltaTime / 0.5 of the way.
-            float Angle = Vector3.Angle(transform.forward, offset) / MaximumRotationSpeed;
+            float turnTime = Vector3.Angle(transform.forward, offset) / MaximumRotationSpeed;
 
             // Near-zero turns snap directly, which also avoids dividing by almost zero.
-            if (Angle < 0.001f)
+            if (turnTime < 0.001f)
             {
                 transform.forward = offset;
             }
             else
             {
-                transform.forward = Vector3.Slerp(transform.forward, offset, Time.deltaTime / Angle).normalized;
+                transform.forward = Vector3.Slerp(transform.forward, offset, Time.deltaTime / turnTime).normalized;
             }
         }
     }
